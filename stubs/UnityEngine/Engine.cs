@@ -175,7 +175,7 @@ namespace UnityEngine {
             touching = overlapping;
         }
 
-        internal static void Send (GameObject gameObject, string message, params object[] args) {
+        static void Send (GameObject gameObject, string message, params object[] args) {
             foreach (var behaviour in gameObject.GetComponents<MonoBehaviour> ())
                 Call (behaviour, message, args);
         }

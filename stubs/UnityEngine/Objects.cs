@@ -24,7 +24,6 @@ namespace UnityEngine {
                 foreach (var field in component.GetType ().GetFields (BindingFlags.Public | BindingFlags.Instance))
                     field.SetValue (clone, field.GetValue (component));
             }
-            Engine.Send (copy, "Awake");
             return copy;
         }
 
