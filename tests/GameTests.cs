@@ -38,7 +38,8 @@ public class GameTests {
     }
 
     /// <summary>
-    /// Waits until the four crates are out, starts, and runs straight until the score is reached.
+    /// Waits until the four crates are out, starts, and runs straight until the score is reached
+    /// (at once for 0).
     /// </summary>
     static void StartAndCollect (int score) {
         Load ();
@@ -139,9 +140,7 @@ public class GameTests {
         }
         Assert.True (TailSound.gameObject.GetComponent<AudioSource> ().mute);
 
-        Load ();
-        Run ("keys 0 0 400");
-        Run ("jump");
+        StartAndCollect (0);
         RunUntil (() => TailPieces.Length == 12);
         Assert.False (TailSound.gameObject.GetComponent<AudioSource> ().mute);
         AssertNear (TailPieces[10].transform.position, TailSound.position);
@@ -169,9 +168,7 @@ public class GameTests {
 
     [Fact]
     public void ACollectedCrateSoundsScoresGrowsTheTailAndBoostsTheSpeed () {
-        Load ();
-        Run ("keys 0 0 400");
-        Run ("jump");
+        StartAndCollect (0);
         var screen = WatchScreen ();
         RunUntil (() => Level.Score == 1);
         Assert.Contains ("Sound Crate Pickup at (0.00, 0.00, 8.00)", screen.ToString ());
