@@ -45,8 +45,10 @@ public class SnakeTailController : MonoBehaviour {
         tailPreFab = lc.snakeTailPrefab;
 
         // A far seed marker 10000 units behind gives the tail track to lie on before any real
-        // movement is recorded.
+        // movement is recorded. The head marker goes in twice, as after each recording, so the
+        // first recording measures from the head and not from the seed.
         tailMarkerCircularBuffer.Add (new TailMarker (transform.position - transform.forward * 10000, transform.up, 10000));
+        tailMarkerCircularBuffer.Add (new TailMarker (transform.position, transform.up, 0));
         tailMarkerCircularBuffer.Add (new TailMarker (transform.position, transform.up, 0));
 
         // Add the initial tail pieces
